@@ -34,7 +34,6 @@ public class MusicPlayer : MonoBehaviour {
      else {
        musicToggle.onValueChanged.AddListener(delegate {thePlayer.ToggleMusic();});
        Destroy(gameObject);
-       return;
      }
      if (musicToggle.isOn != playMusic){
        musicToggle.isOn = playMusic;
