@@ -1,5 +1,5 @@
-// Console host: plays the Unity player's and the scene files' part. It builds each scene with its
-// inspector wiring, runs frames, reads commands (click N, esc, wait S) and prints the screen.
+// Console host: the Unity player's and the scene files' part. It builds each scene with its wiring,
+// runs frames, reads commands (click N, esc, wait S) and prints the screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +36,7 @@ public static class Host {
       var game = Make("GameController").AddComponent<GameController>();
       game.theAudioSource = game.gameObject.AddComponent<AudioSource>();
       game.theGrid = (RectTransform)Make("Grid").transform;
-      game.theGrid.gameObject.AddComponent<GridLayoutGroup>().cellSize = new Vector2(100, 100);
+      game.theGrid.gameObject.AddComponent<GridLayoutGroup>();
       game.kartenhintergrund = Resources.Load<Sprite>("Level1/Hintergrund");
       var card = Make("Card");
       game.prefabButton = card.AddComponent<Button>();

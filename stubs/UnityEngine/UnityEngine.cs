@@ -52,7 +52,7 @@ public class Behaviour : Component { public bool enabled = true; }
 public class MonoBehaviour : Behaviour {
   internal bool started;
   public void StartCoroutine(IEnumerator routine) { if (routine.MoveNext()) SceneManagement.SceneManager.routines.Add((this, routine)); }
-  internal void Message(string m) => GetType().GetMethod(m, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
+  internal void Message(string m) => GetType().GetMethod(m, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
 }
 
 public class Transform : Component {
@@ -78,9 +78,9 @@ public struct Color {
 }
 
 public struct Color32 {
-  public byte r, g, b, a;
-  public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-  public static implicit operator Color(Color32 c) => new(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+  Color color;
+  public Color32(byte r, byte g, byte b, byte a) => color = new(r / 255f, g / 255f, b / 255f, a / 255f);
+  public static implicit operator Color(Color32 c) => c.color;
 }
 
 public struct UnityEvent {
@@ -149,7 +149,7 @@ public static class Resources {
       o.name = Path.GetFileNameWithoutExtension(f);
       return (T)o;
     }).ToArray();
-  // data bytes (header offset 40) over bytes per second (offset 28)
+  // WAV header: data bytes at 40, bytes per second at 28
   static float WavSeconds(byte[] h) => BitConverter.ToInt32(h, 40) / (float)BitConverter.ToInt32(h, 28);
 }
 }
